@@ -404,7 +404,7 @@ public class GameManager : MonoBehaviour {
 			obj = SheepObjectBlack;
 			wait = GlobalVariables.Sheep [2].SheepAppearInterval;
 		} else if ((Random.value * GRAY_SHEEP_RATIO) > 49.0f) {
-			obj = SheepObjectBlack;
+			obj = SheepObjectGray;
 			wait = GlobalVariables.Sheep [3].SheepAppearInterval;
 		} else if ((Random.value *NORMAL_SHEEP_RATIO) > 99.0f) {
 			obj = SheepObjectPink;
@@ -416,10 +416,10 @@ public class GameManager : MonoBehaviour {
 			obj = SheepObjectBig;
 			wait = GlobalVariables.Sheep [7].SheepAppearInterval;
 		} else if ((Random.value * MONSTER_SHEEP_RATIO) > 1999.0f) {
-			obj = SheepObjectStealth;
+			obj = SheepObjectMonster;
 			wait = GlobalVariables.Sheep [8].SheepAppearInterval;
 		} else if ((Random.value * TALL_SHEEP_RATIO) > 2999.0f) {
-			obj = SheepObjectStealth;
+			obj = SheepObjectTall;
 			wait = GlobalVariables.Sheep [13].SheepAppearInterval;
 		} else if ((Random.value * STEALTH_SHEEP_RATIO) > 39999.0f) {
 			obj = SheepObjectStealth;
@@ -434,10 +434,10 @@ public class GameManager : MonoBehaviour {
 			obj = SheepObjectMecha;
 			wait = GlobalVariables.Sheep [10].SheepAppearInterval;
 		} else if ((Random.value * NAKED_SHEEP_RATIO) > 7999.0f) {
-			obj = SheepObjectGray;
+			obj = SheepObjectBold;
 			wait = GlobalVariables.Sheep [9].SheepAppearInterval;
 		} else if ((Random.value * SSR_SHEEP_RATIO) > 99999.0f) {
-			obj = SheepObjectGray;
+			obj = SheepObjectSSR;
 			wait = GlobalVariables.Sheep [15].SheepAppearInterval;
 		}
 
