@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour {
 	SheepType currentCatchType = SheepType.NORMAL_SHEEP;	// 直前につかまえた羊のタイプ
 	SheepType currentCatchTypeSaved = SheepType.NORMAL_SHEEP;	// 表示する羊のタイプ
 	bool flagKeyValid = true;
-	SheepDialogType sheepDialogType = SheepDialogType.NEW_GET;
+	SheepDialogType sheepDialogType = SheepDialogType.CLOSED;
 
 	// マネージャの取得キーロック状態の設定
 	public void SetKeyValid (bool value) { flagKeyValid = value; KeyInvalidPanel.SetActive(!flagKeyValid); }

@@ -171,6 +171,14 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void AListEntryClickedRightAfterStartOpensItsReview ()
+	{
+		GameManager manager = Start (NORMAL_SEED);
+		SheepScene.Click (GlobalVariables.SheepIcon[3]);
+		Assert.Contains ("ダイアログ: ??? / まだ出現していません / File No.3\n  画像 question (1, 1, 1)", SheepScene.Describe (manager));
+	}
+
+	[Fact]
 	public void HomeAsksForTheTitleScene ()
 	{
 		GameManager manager = Start (NORMAL_SEED);
