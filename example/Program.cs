@@ -1,12 +1,13 @@
-// 例: シーンを作り、標準入力のコマンド（1 行に 1 つ）でゲームを遊ぶ
+// 例: シーンを作り、標準入力のコマンド（1 行に 1 つ）でゲームを遊ぶ。引数があれば Random のシードにする
 using System;
 using UnityEngine;
 
 public static class Program {
 	const string USAGE = "使い方: tap X Y（画面の点を押す） | close | home | list N（図鑑の項目 N） | wait S（S 秒待つ）";
 
-	public static void Main ()
+	public static void Main (string[] args)
 	{
+		if (args.Length > 0) UnityEngine.Random.InitState (int.Parse (args[0]));
 		GameManager manager = SheepScene.Build ();
 		Engine.RunFrame ();
 		Console.Write (SheepScene.Describe (manager));

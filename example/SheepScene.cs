@@ -87,6 +87,7 @@ public static class SheepScene {
 		var sheep = Prefab (name);
 		sheep.AddComponent<SpriteRenderer> ().size = new Vector3 (1.2f, 1.0f, 0);
 		sheep.AddComponent<Collider2D> ().size = new Vector3 (1.2f, 1.0f, 0);
+		sheep.AddComponent<SheepController> ();
 		return sheep;
 	}
 

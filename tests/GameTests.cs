@@ -187,6 +187,24 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void ASheepThatWalksOffIsCountedReadOutAndFollowed ()
+	{
+		GameManager manager = Start (NORMAL_SEED);
+		SheepScene.Frames (205);
+		GameObject first = Assert.Single (Sheep ());
+		SheepScene.Frames (430);
+		Assert.False (first);
+		Assert.Equal (1, GlobalVariables.SheepCount);
+		Assert.Equal ("ひつじが1ひき", manager.TextReader.GetComponent<Text> ().text);
+		Assert.Equal ("sheep_reader", manager.TextReader.GetComponent<Animator> ().state);
+		SheepScene.Frames (410);
+		Assert.Single (Sheep ());
+
+		SheepScene.Click (GlobalVariables.SheepIcon[0]);
+		Assert.Contains ("ダイアログ: ??? / まだゲットしていません / File No.0\n  画像 sheep_normal (0, 0, 0)", SheepScene.Describe (manager));
+	}
+
+	[Fact]
 	public void SpecifyMyTypeKnowsEachSheepByItsNamePrefix ()
 	{
 		GameManager manager = SheepScene.Build ();
