@@ -242,7 +242,7 @@ namespace UnityEngine
 			public bool done;
 		}
 
-		public static int frameCount { get; private set; }
+		static int frameCount;
 
 		// 新しいシーンを始める
 		public static void Reset ()
