@@ -517,7 +517,7 @@ public class GameManager : MonoBehaviour {
 
 			} else if (GlobalVariables.Sheep [i].Collected == SheepCollection.SEEN) {
 				SheepIcon.transform.Find ("Image").GetComponent<Image> ().sprite = Resources.Load<Sprite> (GlobalVariables.Sheep [i].SpriteName);
-				GlobalVariables.SheepIcon [i].GetComponent<Image>().color = new Color(0,0,0);
+				SheepIcon.transform.Find ("Image").GetComponent<Image>().color = new Color(0,0,0);
 
 			} else {
 				SheepIcon.transform.Find ("Image").GetComponent<Image> ().sprite = Resources.Load<Sprite> (GlobalVariables.Sheep [i].SpriteName);
@@ -623,7 +623,7 @@ public class GameManager : MonoBehaviour {
 		}
 		var obj = GlobalVariables.SheepIcon [(int)currentCatchTypeSaved].transform.Find ("Image").GetComponent<Image> ();
 
-		obj.sprite = Resources.Load<Sprite> ("body");
+		obj.sprite = Resources.Load<Sprite> (GlobalVariables.Sheep [(int)currentCatchTypeSaved].SpriteName);
 		obj.color = new Color (1, 1, 1);
 
 		// Turning Glow off and on again restarts whatever plays when it is activated.

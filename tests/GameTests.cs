@@ -153,7 +153,7 @@ public class GameTests {
 
 		SheepScene.Frames (35);
 		Assert.False (manager.SheepGetParticle.activeSelf);
-		Assert.Contains ("No.005 body (1, 1, 1) Glow\n", SheepScene.Describe (manager));
+		Assert.Contains ("No.005 sheep_female (1, 1, 1) Glow\n", SheepScene.Describe (manager));
 	}
 
 	[Fact]
