@@ -209,7 +209,7 @@ public class GameManager : MonoBehaviour {
 	{
 		// All seven stars are reset to gray and unrotated first, because the panel keeps state
 		// left from the previous dialog.
-		for(int i = 1; i <= 7; i++)
+		for(int i = 1; i <= MAX_STAR_COUNT; i++)
 		{ 
 			SheepGetDialogPanel.transform.Find ("Image_star"+i).GetComponent<Image> ().sprite = Resources.Load<Sprite> ("star_gray");
 			Quaternion r = Quaternion.Euler (0.0f, 0.0f, 0.0f);
@@ -313,7 +313,7 @@ public class GameManager : MonoBehaviour {
 		Vector3[] path = new Vector3[2];
 		path[0].Set(GlobalVariables.SheepIcon[(int)sheeptype].transform.position.x, GlobalVariables.SheepIcon[(int)sheeptype].transform.position.y,0);
 		path[1].Set(SheepGetDialogPanel.transform.position.x, SheepGetDialogPanel.transform.position.y, SheepGetDialogPanel.transform.position.z);
-		for(int i = 1; i <= 7; i++)
+		for(int i = 1; i <= MAX_STAR_COUNT; i++)
 		{ 
 			SheepGetDialogPanel.transform.Find ("Image_star"+i).GetComponent<Image> ().sprite = Resources.Load<Sprite> ("star_gray");
 
@@ -406,7 +406,7 @@ public class GameManager : MonoBehaviour {
 		} else if ((Random.value * GRAY_SHEEP_RATIO) > 49.0f) {
 			obj = SheepObjectGray;
 			wait = GlobalVariables.Sheep [3].SheepAppearInterval;
-		} else if ((Random.value *NORMAL_SHEEP_RATIO) > 99.0f) {
+		} else if ((Random.value *PINK_SHEEP_RATIO) > 99.0f) {
 			obj = SheepObjectPink;
 			wait = GlobalVariables.Sheep [4].SheepAppearInterval;
 		} else if ((Random.value * CHILD_SHEEP_RATIO) > 999.0f) {
@@ -459,7 +459,7 @@ public class GameManager : MonoBehaviour {
 			// placed just beyond the right edge, in the top quarter of the screen.
 			if(Camera.main.WorldToViewportPoint(cloud[i].transform.position+new Vector3(half_width,0,0)).x<CLOUD_LEFT_MAX_VIEW_PORT)
 			{
-				Vector3 v = Camera.main.ViewportToWorldPoint( new Vector3(1.0f,Random.value * 0.25f + 0.75f,0) );
+				Vector3 v = Camera.main.ViewportToWorldPoint( new Vector3(CLOUD_RIGHT_MAX_VIEW_PORT,Random.value * 0.25f + 0.75f,0) );
 				cloud[i].transform.position = new Vector3(v.x+half_width,v.y,0);
 				// The new speed is between 0.001 and 0.004 units per frame. The movement depends
 				// on frame rate, not on time.
@@ -486,7 +486,7 @@ public class GameManager : MonoBehaviour {
 		if (((Random.value) * CLOUD_SHEEP_RATIO) >= 599999.0f) {
 			GameObject tmp = Instantiate (CloudSheep, new Vector3(SHEEP_POSITION_X, SHEEP_POSITION_Y,0), Quaternion.identity);
 			float half_width = tmp.GetComponent<SpriteRenderer> ().bounds.size.x / 2.0f;
-			Vector3 v = Camera.main.ViewportToWorldPoint (new Vector3 (1.0f, Random.value * 0.25f + 0.75f, 0));
+			Vector3 v = Camera.main.ViewportToWorldPoint (new Vector3 (CLOUD_RIGHT_MAX_VIEW_PORT, Random.value * 0.25f + 0.75f, 0));
 			tmp.transform.position = new Vector3 (v.x + half_width, v.y, 0);
 		}
 	}
