@@ -444,7 +444,7 @@ public class GameManager : MonoBehaviour {
 		// Only one sheep is spawned per call, and nothing here schedules the next one. Any further
 		// spawns come only from calls to the public CreateSheep.
 		yield return new WaitForSeconds (wait);
-		GameObject tmp = Instantiate (obj, new Vector3(SHEEP_POSITION_X, SHEEP_POSITION_Y,0), Quaternion.identity);
+		Instantiate (obj, new Vector3(SHEEP_POSITION_X, SHEEP_POSITION_Y,0), Quaternion.identity);
 		yield break;
 
 	}
@@ -690,44 +690,44 @@ public class GameManager : MonoBehaviour {
 	{
 		while (true) {
 
-			var tmp = Instantiate (SheepObjectChild, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectChild, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectBig, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
-			yield return new WaitForSeconds (1.2f);
-
-			tmp = Instantiate (SheepObjectTall, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
-			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectStealth, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectBig, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
 
-			tmp = Instantiate (SheepObjectSphere, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectTall, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectSpeed, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectStealth, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			yield return new WaitForSeconds (1.2f);
+
+			Instantiate (SheepObjectSphere, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			yield return new WaitForSeconds (1.2f);
+			Instantiate (SheepObjectSpeed, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (0.2f);
 
-			tmp = Instantiate (SheepObjectMonster, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectMonster, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (2.2f);
 
 
-			tmp = Instantiate (SheepObjectGray, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectGray, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectPink, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectPink, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectBlack, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectBlack, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectNormal, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectNormal, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectFemale, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectFemale, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
 
 		
-			tmp = Instantiate (SheepObjectGray, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectGray, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectSSR, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectSSR, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
-			tmp = Instantiate (SheepObjectMecha, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectMecha, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (2.2f);
-			tmp = Instantiate (SheepObjectBold, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
+			Instantiate (SheepObjectBold, new Vector3 (SHEEP_POSITION_X, SHEEP_POSITION_Y, 0), Quaternion.identity);
 			yield return new WaitForSeconds (1.2f);
 
 
@@ -736,7 +736,7 @@ public class GameManager : MonoBehaviour {
 
 	public void ReadUpSheepCount()
 	{
-		var list = MakeString ();
+		MakeString ();
 
 		TextReader.GetComponent<Text> ().text = "ひつじが" + GlobalVariables.SheepCount + "ひき";
 		TextReader.GetComponent<Animator> ().Rebind ();
@@ -755,7 +755,6 @@ public class GameManager : MonoBehaviour {
 		if (n > 0) {
 			list.Add (Make1to10_NormalDigit_Number (n));
 		}
-		string str = "ひつじが" + GlobalVariables.SheepCount + "ひき";
 		return list;
 	}
 
